@@ -1,0 +1,27 @@
+-- The screen's table and its rows in the framework tables (run after stubs/framework.sql).
+CREATE TABLE ZUPRGHDM (UID_CODE TEXT PRIMARY KEY, ABBR_NAME TEXT, ACTIVE_BIT BIT, ZADD_DATE DATETIME, ZADD_USER TEXT, ZCHG_DATE DATETIME, ZCHG_USER TEXT,
+	ZSECURITY_CODE1 TEXT, ZSECURITY_CODE2 TEXT, ZSECURITY_CODE3 TEXT, ZSECURITY_CODE4 TEXT, ZSECURITY_CODE5 TEXT, ZSECURITY_CODE6 TEXT, ZSECURITY_RIGHT INTEGER);
+
+INSERT INTO ZZCAPTION VALUES ('UID02604A', 'lbl_UID0_CODE', 'Code'), ('UID02604A', 'lbl_ABBR_NAME', 'Short name'), ('UID02604A', 'lbl_ACTIVE_BIT', 'Active'),
+	('UID02604A', 'lbl_ZZLOOKUP_ANY_COLUMN', 'Any column'), ('UID02604A', 'lbl_USECURITY_CODE1', 'Security code 1'), ('UID02604A', 'lbl_USECURITY_CODE2', 'Security code 2'),
+	('UID02604A', 'lbl_USECURITY_CODE3', 'Security code 3'), ('UID02604A', 'lbl_USECURITY_CODE4', 'Security code 4'), ('UID02604A', 'lbl_USECURITY_CODE5', 'Security code 5'),
+	('UID02604A', 'lbl_USECURITY_CODE6', 'Security code 6'), ('UID02604A', 'lbl_USECURITY_RIGHT', 'Security right'), ('UID02604A', 'lbl_USTAGE_CODE', 'Stage'),
+	('UID02604A', 'lbl_UZADD_DATE', 'Added on'), ('UID02604A', 'lbl_UZADD_USER', 'Added by'), ('UID02604A', 'lbl_UZCHG_DATE', 'Changed on'),
+	('UID02604A', 'lbl_UZCHG_USER', 'Changed by'), ('UID02604A', 'lbl_UXDIR_CODE', 'Directory'), ('UID02604A', 'lbl_XUID_CODE', 'Screen');
+
+INSERT INTO ZZQUERY VALUES ('QID02604A', 1, 'ZUPRGHDM', 'UID_CODE'), ('QID02604A', 2, 'ZUPRGHDM', 'ABBR_NAME'), ('QID02604A', 3, 'ZUPRGHDM', 'ACTIVE_BIT');
+
+-- BTNS_CODE, BTN_CLASS_CODE, ORDINAL, CAPTION, EVENT_ARGS, EVENT_STATUS, shown in view status, needed data status
+INSERT INTO ZZBTNS VALUES ('UPDATE', 'TOOLBAR', 1, 'First', 'RETRIEVE;FIRST', 'VIEW', 'VIEW', ''), ('UPDATE', 'TOOLBAR', 2, 'Prev', 'RETRIEVE;PREV', 'VIEW', 'VIEW', ''),
+	('UPDATE', 'TOOLBAR', 3, 'Next', 'RETRIEVE;NEXT', 'VIEW', 'VIEW', ''), ('UPDATE', 'TOOLBAR', 4, 'Last', 'RETRIEVE;LAST', 'VIEW', 'VIEW', ''),
+	('UPDATE', 'TOOLBAR', 5, 'New', 'DEFAULT', 'ADDNEW', 'VIEW', ''), ('UPDATE', 'TOOLBAR', 6, 'Edit', 'RETRIEVE', 'UPDATE', 'VIEW', 'Verified'),
+	('UPDATE', 'TOOLBAR', 7, 'Delete', 'DELETE', 'VIEW', 'VIEW', 'Verified'), ('UPDATE', 'TOOLBAR', 8, 'Save', 'ADDNEW', 'VIEW', 'ADDNEW', ''),
+	('UPDATE', 'TOOLBAR', 9, 'Save', 'UPDATE', 'VIEW', 'UPDATE', ''), ('UPDATE', 'TOOLBAR', 10, 'Cancel', 'RETRIEVE;CANCEL', 'VIEW', 'ADDNEW,UPDATE', '');
+
+-- New makes a blank, active entry.
+INSERT INTO ZZDEFAULT VALUES ('UID02604A', 'UID_CODE', ''), ('UID02604A', 'ABBR_NAME', ''), ('UID02604A', 'ACTIVE_BIT', 'YES');
+
+-- Two sign-ins: DEMO (ADMIN, every right, security code HQ) and GUEST (ACCESS only).
+INSERT INTO ZZLIVE_BLOCK VALUES ('DEMO', 'ADMIN', 'EN'), ('GUEST', 'GUEST', 'EN');
+INSERT INTO ZZDOCS_RIGHT VALUES ('UID02604A', 'ADMIN', 1, 1, 1, 1, 1), ('UID02604A', 'GUEST', 1, 0, 0, 0, 0);
+INSERT INTO ZZDATA_RIGHT VALUES ('ZUPRGHDM', 'ADMIN', 'HQ', '', '', '', '', '', 90);
