@@ -76,8 +76,9 @@ namespace Ixlelin.UserPanel
 
 
             // The lookup is skipped when the code is empty, so an empty code yields only DataMiss
-            // and never a second DataNotFd.
-            if (!_Entity.UID_CODE.IsNullOrEmpty())
+            // and never a second DataNotFd. It is skipped while adding too, since a new code is not
+            // in the table yet: AddNew checks for a taken code itself.
+            if (!_Entity.UID_CODE.IsNullOrEmpty() && _Entity.ATVT_CODE != "ADDNEW")
             {
                 objRetrieveEntity = new CriteriaRetrieve(typeof(ZUPRGHDMEntity));
                 objRetrieveEntity.Top = 1;
@@ -323,8 +324,9 @@ namespace Ixlelin.UserPanel
                     LOOKUP_DATA = objEventArgs.Data["LOOKUP_DATA"];
 
                     // The trailing ";" makes Split always end with an empty element. Each name is
-                    // used only if it is empty or is a public property of ZUPRGHDMEntity, matched
-                    // without regard to case, which keeps free text out of the column names.
+                    // used only if it is empty or is a public property of ZUPRGHDMEntity, bare or
+                    // qualified as "ZUPRGHDM.NAME", matched without regard to case, which keeps
+                    // free text out of the column names.
                     LOOKUP_COLUMN_NAME += ";";
                     oaCName = LOOKUP_COLUMN_NAME.Split(';');
 
@@ -451,8 +453,8 @@ namespace Ixlelin.UserPanel
                 return _Entity;
             }
             _Entity.ATVT_CODE = "ADDNEW";
-            // Verify runs first, so input errors and permission-filtered lookups are reported
-            // before the duplicate check below.
+            // Verify runs first, so an empty code is reported before the duplicate check below.
+            // While adding, Verify does not look the code up.
             _Entity = Verify(_Entity);
             if (_Entity.Exceptions.Count > 0)
             {
@@ -637,8 +639,12 @@ namespace Ixlelin.UserPanel
             return _Entity;
         }
 
+        /// <summary>
+        /// A property of ZUPRGHDMEntity, bare or qualified by the table: "ZUPRGHDM.UID_CODE".
+        /// </summary>
         private static bool IsLookupColumn(string columnName)
         {
+            if (columnName.StartsWith("ZUPRGHDM.", StringComparison.OrdinalIgnoreCase)) columnName = columnName.Substring(9);
             return typeof(ZUPRGHDMEntity).GetProperty(columnName, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase) != null;
         }
 
