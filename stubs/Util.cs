@@ -134,12 +134,14 @@ namespace Ixlelin.Framework.Util
 			return objHttpContext == null ? "" : objHttpContext.Request.Form[cName] ?? objHttpContext.Request.QueryString[cName] ?? "";
 		}
 
+		private static string _DbName;
+
 		/// <summary>
-		/// The database file that appSettings DbName names, from the application's folder.
+		/// The database file that appSettings DbName names, from the application's folder; read once.
 		/// </summary>
 		public static string DbName()
 		{
-			return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigurationManager.AppSettings["DbName"] ?? "");
+			return _DbName ?? (_DbName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigurationManager.AppSettings["DbName"] ?? ""));
 		}
 	}
 
