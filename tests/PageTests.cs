@@ -181,5 +181,62 @@ namespace Ixlelin.Tests
 			Page("ZZLiveBlock=DEMO&lnk_ZUPRGHDM_UID_CODE=H9");
 			Assert.Equal("", Value("Txt_ZUPRGHDM_ABBR_NAME"));
 		}
+
+		private string List()
+		{
+			return string.Join(",", Regex.Matches(_Html, "</button> </td><td>([^<]*)</td>").Cast<Match>().Select(m => m.Groups[1].Value));
+		}
+
+		[Fact]
+		public void LookupByAnyColumnShowsTheFirstMatchAndFiltersTheList()
+		{
+			Page("ZZLiveBlock=DEMO");
+			Post("RETRIEVE;LOOKUP", "VIEW", "Txt_Quick_Lookup=r");
+			Assert.Equal("B2 B2,C3", Value("Txt_ZUPRGHDM_UID_CODE") + " " + List());
+			Post("RETRIEVE;LOOKUP", "VIEW", "Txt_Quick_Lookup=nothing");
+			Assert.Equal("B2 ", Value("Txt_ZUPRGHDM_UID_CODE") + " " + List());
+		}
+
+		[Fact]
+		public void LookupByOneColumnWhenAnyColumnIsOff()
+		{
+			_Db.Execute("INSERT INTO ZZSETTING VALUES ('ZZLOOKUP_ANY_COLUMN', 'NO')");
+			Page("ZZLiveBlock=DEMO");
+			Assert.Contains("<select name=\"Txt_Quick_Field\"><option value=\"ZUPRGHDM.UID_CODE\">Code</option><option value=\"ZUPRGHDM.ABBR_NAME\">Short name</option>", _Html);
+			Post("RETRIEVE;LOOKUP", "VIEW", "Txt_Quick_Field=ZUPRGHDM.UID_CODE&Txt_Quick_Lookup=3");
+			Assert.Equal("C3 C3", Value("Txt_ZUPRGHDM_UID_CODE") + " " + List());
+			Post("RETRIEVE;LOOKUP", "VIEW", "Txt_Quick_Field=ZUPRGHDM.ABBR_NAME&Txt_Quick_Lookup=3");
+			Assert.Equal("C3 ", Value("Txt_ZUPRGHDM_UID_CODE") + " " + List());
+		}
+
+		[Fact]
+		public void PickAnEntryFromTheList()
+		{
+			Page("ZZLiveBlock=DEMO");
+			string cPK_DATA = Regex.Match(_Html, "&#39;([^&']*)'\\)\">Pick</button> </td><td>B2<").Groups[1].Value;
+			Post("RETRIEVE;PICKUP", "VIEW", "", HttpUtility.HtmlDecode(cPK_DATA));
+			Assert.Equal("Bravo", Value("Txt_ZUPRGHDM_ABBR_NAME"));
+			Assert.Contains("class=\"pointer\"><td><button type=\"button\" onclick=\"ZZPost('RETRIEVE;PICKUP&#39;,&#39;VIEW&#39;,&#39;" + cPK_DATA, _Html);
+		}
+
+		[Fact]
+		public void ActivatingTheTabAgainRestoresTheLookupAndTheEntry()
+		{
+			Page("ZZLiveBlock=DEMO");
+			Post("RETRIEVE;LOOKUP", "VIEW", "Txt_Quick_Lookup=harl");
+			Page("ZZLiveBlock=DEMO&IsPostBack=1&ZZEventArgs=RETRIEVE;ACTIVETAB");
+			Assert.Equal("C3 harl C3", Value("Txt_ZUPRGHDM_UID_CODE") + " " + Value("Txt_Quick_Lookup") + " " + List());
+		}
+
+		[Fact]
+		public void TheListPagesByFifteen()
+		{
+			for (int i = 10; i < 30; i++) _Db.Execute("INSERT INTO ZUPRGHDM (UID_CODE, ABBR_NAME, ZSECURITY_CODE1) VALUES (@p0, 'x', 'HQ')", "K" + i);
+			Page("ZZLiveBlock=DEMO");
+			Assert.Equal(15, List().Split(',').Length);
+			Post("RETRIEVE;", "VIEW", "Wxf_PAGE=1");
+			Assert.Equal("K21,K22,K23,K24,K25,K26,K27,K28,K29", List());
+			Assert.Contains(">Previous page<", _Html);
+		}
 	}
 }
