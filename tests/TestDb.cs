@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Web;
-using System.Web.UI;
 using Xunit;
 using Ixlelin.Framework.Util;
 using Ixlelin.UserPanel;
