@@ -185,7 +185,7 @@ namespace Ixlelin.UserPanel
             QueryRows qrRows = new QueryRows(Trans);
 
             qrRows.CommandText = oZZQLite.SQLStatement;
-            qrRows.Top = 10;
+            qrRows.Top = objEventArgs.Top + 1;
             qrRows.Open();
 
             Wxf _WXF = new Wxf();

@@ -74,7 +74,7 @@ namespace Ixlelin.UserPanel
 					_XEventArgs.Data["LOOKUP_COLUMN_NAME"] = "UID_CODE";
 
 					_UID02604AV.ZZPanels["UID02604A","lookup"] = _UID02604AV.ZZLookup;
-					_UID02604AV.ZZPanels["UID02604A","column"] = _UID02604AV.ZZLookup;
+					_UID02604AV.ZZPanels["UID02604A","column"] = "UID_CODE";
 				}				
 			}
 

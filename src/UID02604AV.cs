@@ -441,6 +441,7 @@ namespace Ixlelin.UserPanel
 			dao_ZZBTNS.DATA_STATUS_CODE = _UID02604AEntity.DATA_STATUS_CODE;
 			dao_ZZBTNS.Process() ;
 			if (dao_ZZBTNS.BTNS != null) {
+				objWebBTNS.Buttons.AddRange(dao_ZZBTNS.BTNS.Buttons);
 			}
 			dao_ZZBTNS = new ZZBTNS() ;
 			dao_ZZBTNS.BTNS_CODE = "ADVANCE;UID02604A" ;
@@ -451,6 +452,7 @@ namespace Ixlelin.UserPanel
 			dao_ZZBTNS.DATA_STATUS_CODE = _UID02604AEntity.DATA_STATUS_CODE;
 			dao_ZZBTNS.Process() ;
 			if (dao_ZZBTNS.BTNS != null) {
+				objWebBTNS.Buttons.AddRange(dao_ZZBTNS.BTNS.Buttons);
 			}
 			oWindow.AddToolBar(objWebBTNS);  
 			objZUPRGHDM_USTAGE_CODE.Text = ZZVIEW_STAGEU_CODE ;

@@ -157,9 +157,10 @@ namespace Ixlelin.Tests
 		[Fact]
 		public void SearchReadsTopPlusOneFilteredRowsWithTheirKeys()
 		{
+			for (int i = 10; i < 20; i++) _Db.Execute("INSERT INTO ZUPRGHDM (UID_CODE, ZSECURITY_CODE1) VALUES (@p0, 'HQ')", "K" + i);
 			XEventArgs objEventArgs = new XEventArgs();
-			objEventArgs.Top = 2;
-			Assert.Equal(3, _Model.Search(objEventArgs, Entity("")).Wxf.Rows.Count);
+			objEventArgs.Top = 10;
+			Assert.Equal(11, _Model.Search(objEventArgs, Entity("")).Wxf.Rows.Count);
 			objEventArgs.Data["T1"] = "ZUPRGHDM.ABBR_NAME";
 			objEventArgs.Data["V1"] = "rav";
 			Wxf objWxf = _Model.Search(objEventArgs, Entity("")).Wxf;

@@ -226,6 +226,9 @@ namespace Ixlelin.Tests
 			Post("RETRIEVE;LOOKUP", "VIEW", "Txt_Quick_Lookup=harl");
 			Page("ZZLiveBlock=DEMO&IsPostBack=1&ZZEventArgs=RETRIEVE;ACTIVETAB");
 			Assert.Equal("C3 harl C3", Value("Txt_ZUPRGHDM_UID_CODE") + " " + Value("Txt_Quick_Lookup") + " " + List());
+			Page("ZZLiveBlock=DEMO&IsPostBack=1&ZZEventArgs=RETRIEVE;LOOKUP&Txt_Quick_Lookup=2");
+			Page("ZZLiveBlock=DEMO&IsPostBack=1&ZZEventArgs=RETRIEVE;ACTIVETAB");
+			Assert.Equal("B2 2 B2", Value("Txt_ZUPRGHDM_UID_CODE") + " " + Value("Txt_Quick_Lookup") + " " + List());
 		}
 
 		[Fact]
