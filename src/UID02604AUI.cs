@@ -302,7 +302,6 @@ namespace Ixlelin.UserPanel
 			_UID02604AV.OnInit(objHttpContext);
 			
 			base.DbName = _UID02604AV.DbName;
-			base.DbName = _UID02604AV.DbName;
 
 			base.ZZEventArgs = _UID02604AV.ZZEventArgs;
 			base.ZZVIEW_STATUS_CODE = _UID02604AV.ZZVIEW_STATUS_CODE;
