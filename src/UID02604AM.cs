@@ -634,7 +634,7 @@ namespace Ixlelin.UserPanel
         /// <summary>
         /// Hook for custom actions. It currently returns the entity unchanged.
         /// </summary>
-        public UID02604AE UserDefine(XEventArgs cMethod, UID02604AE _Entity)
+        public UID02604AE UserDefine(XEventArgs objEventArgs, UID02604AE _Entity)
         {
             return _Entity;
         }
