@@ -248,7 +248,6 @@ namespace Ixlelin.UserPanel
                 _Entity.Exceptions.Add(new LogisticException("UID02604A", "NotAccessRight", ""));
                 return _Entity;
             }
-            List<UID02604AE> _Container = new List<UID02604AE>();
 
             CriteriaRetrieve objRetrieveEntity = new CriteriaRetrieve(typeof(ZUPRGHDMEntity));
             objRetrieveEntity.Top = objEventArgs.Top;
