@@ -44,8 +44,8 @@ namespace Ixlelin.UserPanel
 		
 				if (_UID02604AV.ZZWebOption != "")	
 				{
-					// "ZZLOOKUP_ANY_COLUMN" searches both key and name. The list is built with a
-					// leading separator, giving ";ZUPRGHDM.UID_CODE;ZUPRGHDM.ABBR_NAME".
+					// "ZZLOOKUP_ANY_COLUMN" searches both key and name. The list has a leading
+					// separator: ";ZUPRGHDM.UID_CODE;ZUPRGHDM.ABBR_NAME".
 					if (_UID02604AV.ZZWebOption != "ZZLOOKUP_ANY_COLUMN")	
 					{
 						_XEventArgs.Data["LOOKUP_DATA"]        = _UID02604AV.ZZLookup;
@@ -56,12 +56,8 @@ namespace Ixlelin.UserPanel
 					}
 					else
 					{
-						string mzColumn = "";
-							mzColumn     += ";ZUPRGHDM.UID_CODE";
-							mzColumn     += ";ZUPRGHDM.ABBR_NAME";
-				
 						_XEventArgs.Data["LOOKUP_DATA"]        = _UID02604AV.ZZLookup;
-						_XEventArgs.Data["LOOKUP_COLUMN_NAME"] = mzColumn;
+						_XEventArgs.Data["LOOKUP_COLUMN_NAME"] = ";ZUPRGHDM.UID_CODE;ZUPRGHDM.ABBR_NAME";
 
 						_UID02604AV.ZZPanels["UID02604A","lookup"] = _UID02604AV.ZZLookup;
 						_UID02604AV.ZZPanels["UID02604A","column"] = "ZZLOOKUP_ANY_COLUMN";	

@@ -473,22 +473,15 @@ namespace Ixlelin.UserPanel
 				// A filter is applied only when both a search option and a search text are given.
 				if (_WebOption.Text != "") {
 					if (_WebLookup.Text != "") {
-						string anyColumns = "" ;
-
-						// anyColumns becomes ";ZUPRGHDM.UID_CODE;ZUPRGHDM.ABBR_NAME". It starts
-						// with a semicolon, so it has the same form as an option text that holds
-						// several columns.
-						anyColumns += ";ZUPRGHDM.UID_CODE";
-						anyColumns += ";ZUPRGHDM.ABBR_NAME";
-
 						ZZTrace.Error(ZFILE_NAME, "lookup_xxxxxx" + _WebOption.Text);
                          // An option text containing ";" is treated as a list of columns to
                          // search. The exact value ZZLOOKUP_ANY_COLUMN expands to code and short
-                         // name. Any other value is a single column.
+                         // name in that same form, starting with a semicolon. Any other value is a
+                         // single column.
                          if (_WebOption.Text.IndexOf(";") >= 0) {
                              _WebCellsPanel.AddXWhereClause("ZZLOOKUP_ANY_COLUMN", _WebOption.Text, _WebLookup.Text);
                          } else if (_WebOption.Text == "ZZLOOKUP_ANY_COLUMN") {
-                             _WebCellsPanel.AddXWhereClause("ZZLOOKUP_ANY_COLUMN", anyColumns, _WebLookup.Text);
+                             _WebCellsPanel.AddXWhereClause("ZZLOOKUP_ANY_COLUMN", ";ZUPRGHDM.UID_CODE;ZUPRGHDM.ABBR_NAME", _WebLookup.Text);
                          } else {
                              _WebCellsPanel.AddXWhereClause("",_WebOption.Text, _WebLookup.Text);
                          }
