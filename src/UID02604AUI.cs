@@ -211,8 +211,8 @@ namespace Ixlelin.UserPanel
 			if (oEntity.Exceptions.Count == 0)
 			{
 				base.Trans.Commit();
-				// The delete is committed before the view moves on with a "NEXT" retrieve. Line
-				// 210 then replaces whatever exceptions that retrieve set with the delete's own.
+				// The delete is committed before the view moves on with a "NEXT" retrieve. The
+				// last line then replaces whatever exceptions that retrieve set with the delete's own.
 				this.OnRetrieve("NEXT");
 				_UID02604AV.ZZVIEW_STATUS_CODE = _UID02604AV.ZZEventStatus;
 				_UID02604AV.ZZVIEW_STAGEU_CODE = _UID02604AV.ZZEventStage;
